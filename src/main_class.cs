@@ -127,6 +127,10 @@ namespace WpfApp5
                 {
                     codec = "hevc_amf";
                 }
+                if (_Form1.radio_sqv.IsChecked == true)
+                {
+                    codec = "h264_qsv";
+                }
 
             });
             try
@@ -254,6 +258,10 @@ namespace WpfApp5
                 if (_Form1.radio_hevc_amf.IsChecked == true)
                 {
                     codec = "hevc_amf";
+                }
+                if (_Form1.radio_sqv.IsChecked == true)
+                {
+                    codec = "h264_qsv";
                 }
 
             });
@@ -564,6 +572,10 @@ namespace WpfApp5
                     if (_Form1.radio_hevc_amf.IsChecked == true)
                     {
                         codec = "hevc_amf";
+                    }
+                    if (_Form1.radio_sqv.IsChecked == true)
+                    {
+                        codec = "h264_qsv";
                     }
                     
                 });
