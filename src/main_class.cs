@@ -190,7 +190,7 @@ namespace WpfApp5
                     }
                     if (_Form1.radio_copy.IsChecked == true)
                     {
-                        p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt " + acodec + "  -c copy \"" + filename + "\"";
+                        p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt " + acodec + "  -c:v copy \"" + filename + "\"";
 
                     }
 
@@ -630,7 +630,7 @@ namespace WpfApp5
                 
                         if (_Form1.radio_copy.IsChecked == true)
                 {
-                    p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt  -i chapters.txt -map_metadata 1 " + acodec + " -c copy \"" + filename + "\"";
+                    p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt  -i chapters.txt -map_metadata 1 " + acodec + " -c:v copy \"" + filename + "\"";
 
                 }
                 _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), "ffmpeg.exe " + p.StartInfo.Arguments, 2);
