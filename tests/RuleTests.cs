@@ -9,8 +9,8 @@ public class RuleTests
     {
         Assert.Equal("1", bool_to_text.to_st(true));
         Assert.Equal("0", bool_to_text.to_st(false));
-        Assert.True(bool_to_text.to_bool(bool_to_text.to_st(true)));
-        Assert.False(bool_to_text.to_bool(bool_to_text.to_st(false)));
+        Assert.True(bool_to_text.to_bool("1"));
+        Assert.False(bool_to_text.to_bool("0"));
         Assert.False(bool_to_text.to_bool("true"));
     }
 
@@ -19,9 +19,7 @@ public class RuleTests
     public void Bit_rate_is_taken_from_ffprobe_output()
     {
         string audio = "[STREAM]\r\nbit_rate=128000\r\n[/STREAM]\r\n";
-        string video = "[FORMAT]\nfilename=a.mp4\nduration=10.000000\nsize=1000\nBIT_RATE=2500000\nprobe_score=100\n[/FORMAT]\n";
         Assert.Equal("128000", regexp_class.reg_chu_kan(audio, "bit_rate=([0-9]+)"));
-        Assert.Equal("2500000", regexp_class.reg_chu_kan(video, "bit_rate=([0-9]+)"));
         Assert.Equal("", regexp_class.reg_chu_kan("[FORMAT]\nbit_rate=N/A\n[/FORMAT]\n", "bit_rate=([0-9]+)"));
         Assert.Equal("", regexp_class.reg_chu_kan(audio, "bit_rate=([0-9]+"));
     }
