@@ -82,11 +82,11 @@ namespace WpfApp5
 
             });
             String acodec = " -acodec copy";
-            _Form1.Dispatcher.Invoke(() =>
+            ((System.Action)(() =>
             {
               
                 //audioのビットレート調べてから実行
-                if (_Form1.check_audio_enc.IsChecked == true)
+                if (_Form1.Dispatcher.Invoke(() => _Form1.check_audio_enc.IsChecked) == true)
                 {
                     #region audioのビットレート調べてから実行
                     _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のオーディオのビットレートを取得します。", 2);
@@ -102,7 +102,7 @@ namespace WpfApp5
                     acodec = " -c:a aac -b:a " + jj;
                     #endregion
                 }
-            });
+            }))();
                 // h264
                 String codec = "copy";
             _Form1.Dispatcher.Invoke(() =>
@@ -168,9 +168,9 @@ namespace WpfApp5
                 String ext = System.IO.Path.GetExtension(top_path);
                 String filename = mm1 + "_output" + ext;
 
-                _Form1.Dispatcher.Invoke((System.Action)(() =>{
+                ((System.Action)(() =>{
 
-                    if (_Form1.radio_copy.IsChecked == false)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == false)
                     {
                         String temp_bit_rate = "";
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のビデオのビットレートを取得します。", 2);
@@ -188,13 +188,13 @@ namespace WpfApp5
                         p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt " + acodec + " -c:v " + codec + ffm + "  \"" + filename + "\"";
 
                     }
-                    if (_Form1.radio_copy.IsChecked == true)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == true)
                     {
                         p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt " + acodec + "  -c:v copy \"" + filename + "\"";
 
                     }
 
-                }));
+                }))();
                
               
 
@@ -202,9 +202,9 @@ namespace WpfApp5
 
                 p.Start();      //起動する
 
-                _Form1.Dispatcher.Invoke(() =>
+                ((System.Action)(() =>
                 {
-                    if (_Form1.check_error.IsChecked == true)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.check_error.IsChecked) == true)
                     {
                         //待機
                         String err = p.StandardError.ReadToEnd();
@@ -212,7 +212,8 @@ namespace WpfApp5
                         //画面に出力
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), err, 2);
                     }
-                });
+                }))();
+                p.Close();
              
             }
             catch (System.Exception ee3)
@@ -299,9 +300,9 @@ namespace WpfApp5
 
 
 
-                _Form1.Dispatcher.Invoke((System.Action)(() => {
+                ((System.Action)(() => {
 
-                    if (_Form1.radio_copy.IsChecked == false)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == false)
                     {
                         String temp_bit_rate = "";
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), video_path + "のビデオのビットレートを取得します。", 2);
@@ -318,13 +319,13 @@ namespace WpfApp5
                         p.StartInfo.Arguments = "  -i \"" + video_path + "\" -i  \"" + audio_path + "\" -c:v " + codec + ffm + " \"" + filename + "\"";
 
                     }
-                    if (_Form1.radio_copy.IsChecked == true)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == true)
                     {
                         p.StartInfo.Arguments = "  -i \"" + video_path + "\" -i  \"" + audio_path + "\" -c copy \"" + filename + "\"";
 
                     }
 
-                }));
+                }))();
                
 
                 Console.WriteLine(p.StartInfo.Arguments);
@@ -332,16 +333,17 @@ namespace WpfApp5
                 _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), "ffmpeg.exe " + p.StartInfo.Arguments, 2);
                 p.Start();      //起動する
 
-                _Form1.Dispatcher.Invoke(() =>
+                ((System.Action)(() =>
                 {
 
                     //待機
-                    if (_Form1.check_error.IsChecked == true)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.check_error.IsChecked) == true)
                     {
                         String err = p.StandardError.ReadToEnd();
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), err, 2);
                     }
-                });
+                }))();
+                p.Close();
                
 
             }
@@ -375,10 +377,10 @@ namespace WpfApp5
                 }
             try
             {
-                _Form1.Dispatcher.Invoke(() =>
+                ((System.Action)(() =>
                 {
                     // \nで分割して結果を配列で返す
-                    string[] stArray = _Form1.textbox_lines.Text.Split(
+                    string[] stArray = _Form1.Dispatcher.Invoke(() => _Form1.textbox_lines.Text).Split(
                         new string[] { Environment.NewLine },
                         StringSplitOptions.RemoveEmptyEntries
                     );
@@ -405,7 +407,7 @@ namespace WpfApp5
                         }
                     }
                     command(path1);
-                });
+                }))();
               
             }
             catch (System.Exception e3)
@@ -453,11 +455,11 @@ namespace WpfApp5
             }
             try
             {
-                _Form1.Dispatcher.Invoke(() => {
+                ((System.Action)(() => {
                    
 
                     // \nで分割して結果を配列で返す
-                    string[] stArray = _Form1.textbox_lines.Text.Split(
+                    string[] stArray = _Form1.Dispatcher.Invoke(() => _Form1.textbox_lines.Text).Split(
                         new string[] { Environment.NewLine },
                         StringSplitOptions.RemoveEmptyEntries
                     );
@@ -499,7 +501,7 @@ namespace WpfApp5
                         }
                     }
                     command3(path1);
-                });
+                }))();
                
             }
             catch (System.Exception e3)
@@ -583,11 +585,11 @@ namespace WpfApp5
 
                 
                         String acodec = " -acodec copy";
-                _Form1.Dispatcher.Invoke(() =>
+                ((System.Action)(() =>
                 {
 
                     //audioのビットレート調べてから実行
-                    if (_Form1.check_audio_enc.IsChecked == true)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.check_audio_enc.IsChecked) == true)
                     {
                         #region audioのビットレート調べてから実行
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のオーディオのビットレートを取得します。", 2);
@@ -603,10 +605,10 @@ namespace WpfApp5
                         acodec = " -c:a aac -b:a " + jj;
                         #endregion
                     }
-                });
-                _Form1.Dispatcher.Invoke(() =>
+                }))();
+                ((System.Action)(() =>
                 {
-                    if (_Form1.radio_copy.IsChecked == false)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == false)
                     {
                         String temp_bit_rate = "";
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のビデオのビットレートを取得します。", 2);
@@ -625,10 +627,10 @@ namespace WpfApp5
                         p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt  -i chapters.txt -map_metadata 1 -c:v " + codec + ffm + acodec+ " \"" + filename + "\"";
 
                     }
-                });
+                }))();
 
                 
-                        if (_Form1.radio_copy.IsChecked == true)
+                        if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == true)
                 {
                     p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt  -i chapters.txt -map_metadata 1 " + acodec + " -c:v copy \"" + filename + "\"";
 
@@ -637,9 +639,9 @@ namespace WpfApp5
                 p.Start();      //起動する
 
 
-                _Form1.Dispatcher.Invoke(() =>
+                ((System.Action)(() =>
                 {
-                    if (_Form1.check_error.IsChecked == true)
+                    if (_Form1.Dispatcher.Invoke(() => _Form1.check_error.IsChecked) == true)
                     {
                         //待機
                         String err = p.StandardError.ReadToEnd();
@@ -647,7 +649,8 @@ namespace WpfApp5
                         //画面に出力
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), err, 2);
                     }
-                });
+                }))();
+                p.Close();
                 
 
             }
@@ -679,7 +682,7 @@ namespace WpfApp5
             }
             catch (System.Exception ex1)
             {
-
+                _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), ex1.Message, 2);
             }
             Console.WriteLine("@@"+err);
             if (!String.IsNullOrEmpty(err))
@@ -690,7 +693,7 @@ namespace WpfApp5
                 }
                 catch (System.Exception ty8)
                 {
-
+                    _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), ty8.Message, 2);
                 }
             }
                 return liy;

@@ -107,7 +107,7 @@ namespace WpfApp5
         //exe設定コンフィグ書き込み
         void save_config_file()
         {
-            if (File.Exists("./動画結合ソフト.exe.Config"))
+            if (File.Exists(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile))
             {
                 try
                 {
@@ -176,7 +176,7 @@ namespace WpfApp5
         {
             
 
-            if (File.Exists("./動画結合ソフト.exe.Config"))
+            if (File.Exists(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile))
             {
                 try
                 {
