@@ -441,7 +441,7 @@ namespace WpfApp5
 
         }
 
-        private void text_fontコピー__C__TextChanged(object sender, TextChangedEventArgs e)
+        private void textbox_audio_path_TextChanged(object sender, TextChangedEventArgs e)
         {
 
         }
