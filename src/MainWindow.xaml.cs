@@ -118,7 +118,7 @@ namespace WpfApp5
                     section.Settings["エラー取得"].Value = bool_to_text.to_st(check_error.IsChecked.Value);
                     section.Settings["オーディオをエンコードする"].Value = bool_to_text.to_st(check_audio_enc.IsChecked.Value);
 
-                    if (radio_sqv.IsChecked == true)
+                    if (radio_qsv.IsChecked == true)
                     {
                         enc_mode = 1;
                     }
@@ -189,7 +189,7 @@ namespace WpfApp5
                         int ss = int.Parse(aaaa[0].ToString());
                         if (ss == 1)
                         {
-                            radio_sqv.IsChecked = true;
+                            radio_qsv.IsChecked = true;
                         }
                         if (ss == 2)
                         {
@@ -384,7 +384,7 @@ namespace WpfApp5
                 int ss = int.Parse(aaaa[0].ToString());
                 if (ss == 1)
                 {
-                    radio_sqv.IsChecked = true;
+                    radio_qsv.IsChecked = true;
                 }
                 if (ss == 2)
                 {

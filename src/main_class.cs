@@ -127,7 +127,7 @@ namespace WpfApp5
                 {
                     codec = "hevc_amf";
                 }
-                if (_Form1.radio_sqv.IsChecked == true)
+                if (_Form1.radio_qsv.IsChecked == true)
                 {
                     codec = "h264_qsv";
                 }
@@ -260,7 +260,7 @@ namespace WpfApp5
                 {
                     codec = "hevc_amf";
                 }
-                if (_Form1.radio_sqv.IsChecked == true)
+                if (_Form1.radio_qsv.IsChecked == true)
                 {
                     codec = "h264_qsv";
                 }
@@ -575,7 +575,7 @@ namespace WpfApp5
                     {
                         codec = "hevc_amf";
                     }
-                    if (_Form1.radio_sqv.IsChecked == true)
+                    if (_Form1.radio_qsv.IsChecked == true)
                     {
                         codec = "h264_qsv";
                     }
