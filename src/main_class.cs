@@ -17,7 +17,7 @@ namespace WpfApp5
         {
             _Form1 = Window;
         }
-        private String ffprog_audio(String path)
+        private String ffprobe_audio(String path)
         {
             String err = "";
             try
@@ -43,7 +43,7 @@ namespace WpfApp5
             Console.WriteLine(err);
             return regexp_class.reg_chu_kan(err, "bit_rate=([0-9]+)");
         }
-        private String ffprog_video(String path)
+        private String ffprobe_video(String path)
         {
             String err = "";
             try
@@ -90,7 +90,7 @@ namespace WpfApp5
                 {
                     #region audioのビットレート調べてから実行
                     _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のオーディオのビットレートを取得します。", 2);
-                    String jj = ffprog_audio(top_path);
+                    String jj = ffprobe_audio(top_path);
                     if (string.IsNullOrEmpty(jj))
                     {
                         jj = "192k";
@@ -174,7 +174,7 @@ namespace WpfApp5
                     {
                         String temp_bit_rate = "";
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のビデオのビットレートを取得します。", 2);
-                        temp_bit_rate=ffprog_video(top_path);
+                        temp_bit_rate=ffprobe_video(top_path);
                         
                         String ffm = "";
 
@@ -306,7 +306,7 @@ namespace WpfApp5
                     {
                         String temp_bit_rate = "";
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), video_path + "のビデオのビットレートを取得します。", 2);
-                        temp_bit_rate = ffprog_video(video_path);
+                        temp_bit_rate = ffprobe_video(video_path);
                         String ffm = "";
 
                         ffm = " -b:v " + temp_bit_rate;
@@ -490,7 +490,7 @@ namespace WpfApp5
                             File.AppendAllText(mes, "START=" + hh.ToString() + Environment.NewLine);
 
                             _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), str + @"の再生時間を取得します", 2);
-                            double lk=ffprog_video_mkv(str);
+                            double lk=ffprobe_video_mkv(str);
                             hh = hh + lk;
                             File.AppendAllText(mes, "END=" + hh.ToString() + Environment.NewLine);
                             String filename = System.IO.Path.GetFileName(str);
@@ -593,7 +593,7 @@ namespace WpfApp5
                     {
                         #region audioのビットレート調べてから実行
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のオーディオのビットレートを取得します。", 2);
-                        String jj = ffprog_audio(top_path);
+                        String jj = ffprobe_audio(top_path);
                         if (string.IsNullOrEmpty(jj))
                         {
                             jj = "192k";
@@ -612,7 +612,7 @@ namespace WpfApp5
                     {
                         String temp_bit_rate = "";
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のビデオのビットレートを取得します。", 2);
-                        temp_bit_rate = ffprog_video(top_path);
+                        temp_bit_rate = ffprobe_video(top_path);
                         String ffm = "";
 
                         ffm = " -b:v " + temp_bit_rate;
@@ -660,7 +660,7 @@ namespace WpfApp5
             }
 
         }
-        private double ffprog_video_mkv(String path)
+        private double ffprobe_video_mkv(String path)
         {
             double liy = 0;
             String err = "";

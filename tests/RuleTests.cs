@@ -14,7 +14,7 @@ public class RuleTests
         Assert.False(bool_to_text.to_bool("true"));
     }
 
-    // ffprog_audio / ffprog_video と同じ呼び方でビットレートを取り出す
+    // ffprobe_audio / ffprobe_video と同じ呼び方でビットレートを取り出す
     [Fact]
     public void Bit_rate_is_taken_from_ffprobe_output()
     {
