@@ -182,7 +182,6 @@ namespace WpfApp5
                 {
                     var appSettings_configname = ConfigurationManager.AppSettings;
                     string[] aaaa = null;
-                    bool_to_text bt = new bool_to_text();
 
                     
                         aaaa = appSettings_configname.GetValues("エンコーダー");
@@ -372,7 +371,6 @@ namespace WpfApp5
         private string config_text_read(string keyword)
         {
             string ret_str = "";
-            bool_to_text bt = new bool_to_text();
 
             try
             {

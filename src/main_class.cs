@@ -689,7 +689,7 @@ namespace WpfApp5
             {
                 try
                 {
-                    liy = (long)Math.Round(double.Parse(err, System.Globalization.CultureInfo.InvariantCulture) * 1000);
+                    liy = Math.Round(double.Parse(err, System.Globalization.CultureInfo.InvariantCulture) * 1000);
                 }
                 catch (System.Exception ty8)
                 {
