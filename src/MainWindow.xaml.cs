@@ -181,41 +181,41 @@ namespace WpfApp5
                 try
                 {
                     var appSettings_configname = ConfigurationManager.AppSettings;
-                    string[] aaaa = null;
+                    string[] values = null;
 
                     
-                        aaaa = appSettings_configname.GetValues("エンコーダー");
-                        int ss = int.Parse(aaaa[0].ToString());
-                        if (ss == 1)
+                        values = appSettings_configname.GetValues("エンコーダー");
+                        int enc_mode = int.Parse(values[0].ToString());
+                        if (enc_mode == 1)
                         {
                             radio_qsv.IsChecked = true;
                         }
-                        if (ss == 2)
+                        if (enc_mode == 2)
                         {
                             radio_nvenc.IsChecked = true;
 
                         }
-                        if (ss == 3)
+                        if (enc_mode == 3)
                         {
                             radio_h264.IsChecked = true;
 
                         }
-                        if (ss == 4)
+                        if (enc_mode == 4)
                         {
                             radio_h265.IsChecked = true;
 
                         }
-                        if (ss == 5)
+                        if (enc_mode == 5)
                         {
                             radio_copy.IsChecked = true;
 
                         }
-                        if (ss == 6)
+                        if (enc_mode == 6)
                         {
                             radio_h264_amf.IsChecked = true;
 
                         }
-                        if (ss == 7)
+                        if (enc_mode == 7)
                         {
                             radio_hevc_amf.IsChecked = true;
 
@@ -223,11 +223,11 @@ namespace WpfApp5
 
                     
 
-                    aaaa = appSettings_configname.GetValues("エラー取得");
-                    check_error.IsChecked = bool_to_text.to_bool(aaaa[0].ToString());
+                    values = appSettings_configname.GetValues("エラー取得");
+                    check_error.IsChecked = bool_to_text.to_bool(values[0].ToString());
 
-                    aaaa = appSettings_configname.GetValues("オーディオをエンコードする");
-                    check_audio_enc.IsChecked = bool_to_text.to_bool(aaaa[0].ToString());
+                    values = appSettings_configname.GetValues("オーディオをエンコードする");
+                    check_audio_enc.IsChecked = bool_to_text.to_bool(values[0].ToString());
 
 
                 }
@@ -377,29 +377,29 @@ namespace WpfApp5
                 var appSettings_configname = ConfigurationManager.AppSettings;
 
 
-                var aaaa = appSettings_configname.GetValues("エンコーダー");
+                var values = appSettings_configname.GetValues("エンコーダー");
 
-                int ss = int.Parse(aaaa[0].ToString());
-                if (ss == 1)
+                int enc_mode = int.Parse(values[0].ToString());
+                if (enc_mode == 1)
                 {
                     radio_qsv.IsChecked = true;
                 }
-                if (ss == 2)
+                if (enc_mode == 2)
                 {
                     radio_nvenc.IsChecked = true;
 
                 }
-                if (ss == 3)
+                if (enc_mode == 3)
                 {
                     radio_h264.IsChecked = true;
 
                 }
-                if (ss == 4)
+                if (enc_mode == 4)
                 {
                     radio_h265.IsChecked = true;
 
                 }
-                if (ss == 5)
+                if (enc_mode == 5)
                 {
                     radio_copy.IsChecked = true;
 
