@@ -90,16 +90,16 @@ namespace WpfApp5
                 {
                     #region audioのビットレート調べてから実行
                     _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のオーディオのビットレートを取得します。", 2);
-                    String jj = ffprobe_audio(top_path);
-                    if (string.IsNullOrEmpty(jj))
+                    String audio_bit_rate = ffprobe_audio(top_path);
+                    if (string.IsNullOrEmpty(audio_bit_rate))
                     {
-                        jj = "192k";
+                        audio_bit_rate = "192k";
                     }
                     else
                     {
-                        _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), "取得オーディオビットレート：" + jj, 2);
+                        _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), "取得オーディオビットレート：" + audio_bit_rate, 2);
                     }
-                    acodec = " -c:a aac -b:a " + jj;
+                    acodec = " -c:a aac -b:a " + audio_bit_rate;
                     #endregion
                 }
             }))();
@@ -164,9 +164,9 @@ namespace WpfApp5
                 });
 
 
-                String mm1 = System.IO.Path.GetFileNameWithoutExtension(top_path);
+                String base_name = System.IO.Path.GetFileNameWithoutExtension(top_path);
                 String ext = System.IO.Path.GetExtension(top_path);
-                String filename = mm1 + "_output" + ext;
+                String filename = base_name + "_output" + ext;
 
                 ((System.Action)(() =>{
 
@@ -295,8 +295,8 @@ namespace WpfApp5
                 });
 
                 //出力ファイル名
-                String mm1 = System.IO.Path.GetFileNameWithoutExtension(video_path);
-                String filename = mm1 + "_output.mkv";
+                String base_name = System.IO.Path.GetFileNameWithoutExtension(video_path);
+                String filename = base_name + "_output.mkv";
 
 
 
@@ -424,12 +424,12 @@ namespace WpfApp5
             _Form1.stop_flag = true;
             _Form1.end_flag = false;
             String list = "list.txt";
-            String mes = "chapters.txt ";
-                if (File.Exists(mes))
+            String chapters = "chapters.txt ";
+                if (File.Exists(chapters))
                 {
                     try
                     {
-                        File.Delete(mes);
+                        File.Delete(chapters);
                     }
                     catch (System.Exception e6)
                     {
@@ -464,8 +464,8 @@ namespace WpfApp5
                         StringSplitOptions.RemoveEmptyEntries
                     );
                     String path1 = stArray[0];
-                    Double hh = 0;
-                    File.AppendAllText(mes, ";FFMETADATA1" + Environment.NewLine);
+                    Double chapter_time = 0;
+                    File.AppendAllText(chapters, ";FFMETADATA1" + Environment.NewLine);
                     // 1行ずつ処理
                     foreach (var str in stArray)
                     {
@@ -485,17 +485,17 @@ namespace WpfApp5
                             Console.WriteLine(str);
                             
                             
-                            File.AppendAllText(mes, "[CHAPTER]" + Environment.NewLine);
-                            File.AppendAllText(mes, @"TIMEBASE=1/1000" + Environment.NewLine);
-                            File.AppendAllText(mes, "START=" + hh.ToString() + Environment.NewLine);
+                            File.AppendAllText(chapters, "[CHAPTER]" + Environment.NewLine);
+                            File.AppendAllText(chapters, @"TIMEBASE=1/1000" + Environment.NewLine);
+                            File.AppendAllText(chapters, "START=" + chapter_time.ToString() + Environment.NewLine);
 
                             _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), str + @"の再生時間を取得します", 2);
-                            double lk=ffprobe_video_mkv(str);
-                            hh = hh + lk;
-                            File.AppendAllText(mes, "END=" + hh.ToString() + Environment.NewLine);
+                            double duration=ffprobe_video_mkv(str);
+                            chapter_time = chapter_time + duration;
+                            File.AppendAllText(chapters, "END=" + chapter_time.ToString() + Environment.NewLine);
                             String filename = System.IO.Path.GetFileName(str);
-                            File.AppendAllText(mes, @"title= '" + filename + "'" + Environment.NewLine);
-                            File.AppendAllText(mes, Environment.NewLine);
+                            File.AppendAllText(chapters, @"title= '" + filename + "'" + Environment.NewLine);
+                            File.AppendAllText(chapters, Environment.NewLine);
                             File.AppendAllText(list, "file '" + str + "'" + Environment.NewLine);
                             
                         }
@@ -524,8 +524,8 @@ namespace WpfApp5
 
 
             //出力ファイル名
-            String mm1 = System.IO.Path.GetFileNameWithoutExtension(top_path);
-            String filename = mm1 + "_output.mkv";
+            String base_name = System.IO.Path.GetFileNameWithoutExtension(top_path);
+            String filename = base_name + "_output.mkv";
 
             try
             {
@@ -593,16 +593,16 @@ namespace WpfApp5
                     {
                         #region audioのビットレート調べてから実行
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), top_path + "のオーディオのビットレートを取得します。", 2);
-                        String jj = ffprobe_audio(top_path);
-                        if (string.IsNullOrEmpty(jj))
+                        String audio_bit_rate = ffprobe_audio(top_path);
+                        if (string.IsNullOrEmpty(audio_bit_rate))
                         {
-                            jj = "192k";
+                            audio_bit_rate = "192k";
                         }
                         else
                         {
-                            _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), jj + "：取得オーディオビットレート", 2);
+                            _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), audio_bit_rate + "：取得オーディオビットレート", 2);
                         }
-                        acodec = " -c:a aac -b:a " + jj;
+                        acodec = " -c:a aac -b:a " + audio_bit_rate;
                         #endregion
                     }
                 }))();
@@ -662,7 +662,7 @@ namespace WpfApp5
         }
         private double ffprobe_video_mkv(String path)
         {
-            double liy = 0;
+            double duration = 0;
             String err = "";
             try
             {
@@ -689,14 +689,14 @@ namespace WpfApp5
             {
                 try
                 {
-                    liy = Math.Round(double.Parse(err, System.Globalization.CultureInfo.InvariantCulture) * 1000);
+                    duration = Math.Round(double.Parse(err, System.Globalization.CultureInfo.InvariantCulture) * 1000);
                 }
                 catch (System.Exception ty8)
                 {
                     _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), ty8.Message, 2);
                 }
             }
-                return liy;
+                return duration;
         }
         public void main_sub2()
         {
