@@ -82,7 +82,6 @@ namespace WpfApp5
 
             });
             String acodec = " -acodec copy";
-            ((System.Action)(() =>
             {
               
                 //audioのビットレート調べてから実行
@@ -102,7 +101,7 @@ namespace WpfApp5
                     acodec = " -c:a aac -b:a " + audio_bit_rate;
                     #endregion
                 }
-            }))();
+            }
                 // h264
                 String codec = "copy";
             _Form1.Dispatcher.Invoke(() =>
@@ -168,7 +167,7 @@ namespace WpfApp5
                 String ext = System.IO.Path.GetExtension(top_path);
                 String filename = base_name + "_output" + ext;
 
-                ((System.Action)(() =>{
+                {
 
                     if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == false)
                     {
@@ -194,7 +193,7 @@ namespace WpfApp5
 
                     }
 
-                }))();
+                }
                
               
 
@@ -202,7 +201,6 @@ namespace WpfApp5
 
                 p.Start();      //起動する
 
-                ((System.Action)(() =>
                 {
                     if (_Form1.Dispatcher.Invoke(() => _Form1.check_error.IsChecked) == true)
                     {
@@ -212,7 +210,7 @@ namespace WpfApp5
                         //画面に出力
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), err, 2);
                     }
-                }))();
+                }
                 p.Close();
              
             }
@@ -300,7 +298,7 @@ namespace WpfApp5
 
 
 
-                ((System.Action)(() => {
+                {
 
                     if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == false)
                     {
@@ -325,7 +323,7 @@ namespace WpfApp5
 
                     }
 
-                }))();
+                }
                
 
                 Console.WriteLine(p.StartInfo.Arguments);
@@ -333,7 +331,6 @@ namespace WpfApp5
                 _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), "ffmpeg.exe " + p.StartInfo.Arguments, 2);
                 p.Start();      //起動する
 
-                ((System.Action)(() =>
                 {
 
                     //待機
@@ -342,7 +339,7 @@ namespace WpfApp5
                         String err = p.StandardError.ReadToEnd();
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), err, 2);
                     }
-                }))();
+                }
                 p.Close();
                
 
@@ -585,7 +582,6 @@ namespace WpfApp5
 
                 
                         String acodec = " -acodec copy";
-                ((System.Action)(() =>
                 {
 
                     //audioのビットレート調べてから実行
@@ -605,8 +601,7 @@ namespace WpfApp5
                         acodec = " -c:a aac -b:a " + audio_bit_rate;
                         #endregion
                     }
-                }))();
-                ((System.Action)(() =>
+                }
                 {
                     if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == false)
                     {
@@ -627,7 +622,7 @@ namespace WpfApp5
                         p.StartInfo.Arguments = " -f concat -safe 0 -i list.txt  -i chapters.txt -map_metadata 1 -c:v " + codec + ffm + acodec+ " \"" + filename + "\"";
 
                     }
-                }))();
+                }
 
                 
                         if (_Form1.Dispatcher.Invoke(() => _Form1.radio_copy.IsChecked) == true)
@@ -639,7 +634,6 @@ namespace WpfApp5
                 p.Start();      //起動する
 
 
-                ((System.Action)(() =>
                 {
                     if (_Form1.Dispatcher.Invoke(() => _Form1.check_error.IsChecked) == true)
                     {
@@ -649,7 +643,7 @@ namespace WpfApp5
                         //画面に出力
                         _Form1.Dispatcher.Invoke(new del_mes(_Form1.textbox_add), err, 2);
                     }
-                }))();
+                }
                 p.Close();
                 
 
